@@ -44,6 +44,14 @@ public class TestDataGenerator
     }
 
     /// <summary>
+    /// 重置会话（清空手机号生成器已生成号码的记录）
+    /// </summary>
+    public void ResetSession()
+    {
+        (_generators[DataGeneratorType.PhoneNumber] as IMobileNumberGenerator)?.ResetSession();
+    }
+
+    /// <summary>
     /// 生成测试数据。
     /// </summary>
     /// <typeparam name="T">要生成数据的类型。</typeparam>
@@ -517,7 +525,7 @@ public class TestDataGenerator
         // cannot take an int.
         return underlyingType switch
         {
-            _ when underlyingType == typeof(int) => randomInt,
+            _ when underlyingType == typeof(int) => (object)randomInt,
             _ when underlyingType == typeof(long) => (long)randomInt,
             _ when underlyingType == typeof(short) => (short)randomInt,
             _ => randomInt

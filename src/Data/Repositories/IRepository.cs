@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using NorriLix.Core.Dtos;
-using NorriLix.Server.Data.DbContext;
 using NorriLix.Server.Data.Entities;
 
 namespace NorriLix.Server.Data.Repositories;

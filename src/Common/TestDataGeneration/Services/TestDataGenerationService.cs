@@ -195,7 +195,8 @@ public class TestDataGenerationService : ITestDataGenerationService
         {
             _logger.LogInformation("重置测试数据生成会话");
             
-            // 重置手机号生成器的会话状态
+            // 重置手机号生成器的会话状态：GenerateData 的号码来自 _generator 内的生成器
+            _generator.ResetSession();
             foreach (var generator in _generators.Values)
             {
                 // Only generators that implement IMobileNumberGenerator hold duplicate-number

@@ -1,5 +1,8 @@
+using System.Reflection;
 using NorriLix.Server.Common.TestDataGeneration.Attributes;
 using NorriLix.Server.Common.TestDataGeneration.Enums;
+using NorriLix.Server.Common.TestDataGeneration.Generators;
+using NorriLix.Server.Common.TestDataGeneration.Interfaces;
 using NorriLix.Server.Common.TestDataGeneration.Services;
 using Microsoft.Extensions.Logging.Abstractions;
 using Xunit;
@@ -144,28 +147,36 @@ public class TestDataGenerationTests
     }
 
     /// <summary>
-    /// Passes only if the first mobile reappears among 1000 fresh draws after the reset; with a
-    /// large number space this almost never happens, so a pass mostly reflects chance rather than
-    /// proof that the reset worked.
+    /// GenerateData issues mobiles through the MobileNumberGenerator inside the service's
+    /// TestDataGenerator, which records every number it issues to keep them unique. The reset must
+    /// clear that record, so that numbers issued before it may be issued again.
     /// </summary>
     [Fact]
     public void ResetSession_ShouldClearUniqueConstraints()
     {
         // Arrange
-        var firstUser = _testDataService.GenerateSingleEntity<UserEntity>();
-        var firstMobile = firstUser.Mobile;
+        _testDataService.GenerateData<UserEntity>(3);
+        var issuedMobiles = IssuedMobiles();
+        Assert.Equal(3, issuedMobiles.Count);
 
         // Act
         _testDataService.ResetSession();
 
-        // Generate multiple users to potentially get the same mobile number again
-        var users = _testDataService.GenerateData<UserEntity>(1000);
-        var mobiles = users.Select(u => u.Mobile).ToList();
-
         // Assert
-        // 注意：由于随机性，这个测试可能偶尔失败
-        // 如果第一个生成的手机号出现在重置后的序列中，说明唯一性约束已经被清空
-        Assert.Contains(firstMobile, mobiles);
+        Assert.Empty(issuedMobiles);
+    }
+
+    /// <summary>
+    /// The record of issued numbers held by the mobile generator that GenerateData uses.
+    /// </summary>
+    private HashSet<string> IssuedMobiles()
+    {
+        const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        var generator = typeof(TestDataGenerationService).GetField("_generator", flags)!.GetValue(_testDataService);
+        var generators = (Dictionary<DataGeneratorType, IDataGenerator>)typeof(TestDataGenerator)
+            .GetField("_generators", flags)!.GetValue(generator)!;
+        return (HashSet<string>)typeof(MobileNumberGenerator)
+            .GetField("_generatedNumbers", flags)!.GetValue(generators[DataGeneratorType.PhoneNumber])!;
     }
 
     [Fact]
@@ -188,7 +199,7 @@ public class TestDataGenerationTests
 
         // Act
         var users = await _testDataService.GenerateDataInBatchesAsync<UserEntity>(
-            totalCount: 25,
+            count: 25,
             batchSize: 10,
             progressCallback: (processed, total) => progressCallbacks.Add((processed, total))
         );
@@ -214,9 +225,10 @@ public class TestDataGenerationTests
         cts.CancelAfter(TimeSpan.FromMilliseconds(50));
 
         // Act & Assert
-        await Assert.ThrowsAsync<OperationCanceledException>(() =>
+        // A cancelled Task.Delay throws TaskCanceledException, a subclass, which is accepted too.
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() =>
             _testDataService.GenerateDataInBatchesAsync<UserEntity>(
-                totalCount: 1000,
+                count: 1000,
                 batchSize: 10,
                 cancellationToken: cts.Token
             )
@@ -252,7 +264,7 @@ public class TestDataGenerationTests
         var mobileProperty = properties.FirstOrDefault(p => p.PropertyName == "Mobile");
         Assert.NotNull(mobileProperty);
         Assert.True(mobileProperty.HasCustomAttribute);
-        Assert.Equal("Mobile", mobileProperty.GeneratorType);
+        Assert.Equal("PhoneNumber", mobileProperty.GeneratorType);
     }
 
     [Fact]
