@@ -125,6 +125,8 @@ namespace NorriLix.Server.DependencyInjection.Extensions
             // Scoped, so each request scope gets its own instance, which uses the singleton
             // client.
             services.AddScoped<IBulkInsertService, BulkInsertService>();
+            // BulkInsertService needs IHttpContextAccessor.
+            services.AddHttpContextAccessor();
             
             return services;
         }

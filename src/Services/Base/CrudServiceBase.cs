@@ -232,7 +232,7 @@ public abstract class CrudServiceBase<TEntity, TDto, TCreateDto, TUpdateDto>
     /// </summary>
     /// <param name="batchUpdateDto">批量更新DTO</param>
     /// <returns>批量操作结果</returns>
-    public virtual Task<BatchOperationResultDto> UpdateBatchAsync(BatchUpdateDto<TUpdateDto> batchUpdateDto)
+    public virtual async Task<BatchOperationResultDto> UpdateBatchAsync(BatchUpdateDto<TUpdateDto> batchUpdateDto)
     {
         var result = new BatchOperationResultDto();
 
@@ -240,6 +240,7 @@ public abstract class CrudServiceBase<TEntity, TDto, TCreateDto, TUpdateDto>
         {
             try
             {
+                await UpdateAsync(batchUpdateDto.Items[i].Id, batchUpdateDto.Items[i].Data);
                 result.SuccessCount++;
             }
             catch (Exception ex)
@@ -255,7 +256,7 @@ public abstract class CrudServiceBase<TEntity, TDto, TCreateDto, TUpdateDto>
             }
         }
 
-        return Task.FromResult(result);
+        return result;
     }
 
     /// <summary>
@@ -286,8 +287,9 @@ public abstract class CrudServiceBase<TEntity, TDto, TCreateDto, TUpdateDto>
     {
         var result = new BatchOperationResultDto();
 
-        foreach (var id in batchDeleteDto.Ids)
+        for (int i = 0; i < batchDeleteDto.Ids.Count; i++)
         {
+            var id = batchDeleteDto.Ids[i];
             try
             {
                 bool success;
@@ -313,7 +315,7 @@ public abstract class CrudServiceBase<TEntity, TDto, TCreateDto, TUpdateDto>
                     result.FailureCount++;
                     result.Errors.Add(new BatchErrorDto
                     {
-                        Index = result.TotalCount,
+                        Index = i,
                         Message = $"Failed to delete entity with ID {id}",
                         Data = id
                     });
@@ -324,7 +326,7 @@ public abstract class CrudServiceBase<TEntity, TDto, TCreateDto, TUpdateDto>
                 result.FailureCount++;
                 result.Errors.Add(new BatchErrorDto
                 {
-                    Index = result.TotalCount,
+                    Index = i,
                     Message = ex.Message,
                     Details = ex.ToString(),
                     Data = id
