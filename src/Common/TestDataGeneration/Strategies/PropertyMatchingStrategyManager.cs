@@ -26,7 +26,10 @@ namespace NorriLix.Server.Common.TestDataGeneration.Strategies
         /// 初始化策略管理器
         /// </summary>
         /// <param name="logger">日志记录器</param>
-        public PropertyMatchingStrategyManager(ILogger<PropertyMatchingStrategyManager> logger)
+        /// <param name="strategies">容器中注册的自定义策略（可选）</param>
+        public PropertyMatchingStrategyManager(
+            ILogger<PropertyMatchingStrategyManager> logger,
+            IEnumerable<IPropertyMatchingStrategy>? strategies = null)
         {
             // The order written below does not matter; the OrderByDescending call decides it (100,
             // then 80, then 60).
@@ -39,6 +42,7 @@ namespace NorriLix.Server.Common.TestDataGeneration.Strategies
                 new NameBasedMatchingStrategy(),          // 80  - 高优先级
                 new TypeBasedMatchingStrategy(),          // 60  - 低优先级
             }
+            .Concat(strategies ?? Enumerable.Empty<IPropertyMatchingStrategy>())  // 容器中注册的策略
             .OrderByDescending(s => s.Priority)  // 按优先级降序排序
             .ToList();
 
