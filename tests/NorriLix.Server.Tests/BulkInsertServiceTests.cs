@@ -8,8 +8,11 @@ using Xunit;
 namespace NorriLix.Server.Tests;
 
 /// <summary>
-/// BulkInsertService as AddNorriLixServer registers it.
+/// 批量插入服务测试
 /// </summary>
+/// <remarks>
+/// BulkInsertService as AddNorriLixServer registers it.
+/// </remarks>
 public class BulkInsertServiceTests : IDisposable
 {
     private readonly TestDatabase _database = new();

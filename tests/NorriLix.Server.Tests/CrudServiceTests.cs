@@ -10,8 +10,11 @@ using Xunit;
 namespace NorriLix.Server.Tests;
 
 /// <summary>
-/// The service's jobs that only C# callers use, and the rules its HTTP jobs rest on.
+/// CRUD服务测试
 /// </summary>
+/// <remarks>
+/// The service's jobs that only C# callers use, and the rules its HTTP jobs rest on.
+/// </remarks>
 public class CrudServiceTests : IDisposable
 {
     private readonly TestDatabase _database = new();

@@ -7,8 +7,11 @@ using Xunit;
 namespace NorriLix.Server.Tests;
 
 /// <summary>
-/// The CRUD jobs over HTTP, through the example app's host on a database made for each test.
+/// 示例应用接口测试
 /// </summary>
+/// <remarks>
+/// The CRUD jobs over HTTP, through the example app's host on a database made for each test.
+/// </remarks>
 public class ExampleApiTests : IDisposable
 {
     private readonly TestDatabase _database = new();

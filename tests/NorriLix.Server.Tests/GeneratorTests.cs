@@ -5,8 +5,11 @@ using Xunit;
 namespace NorriLix.Server.Tests;
 
 /// <summary>
-/// Each generator on its own.
+/// 数据生成器测试
 /// </summary>
+/// <remarks>
+/// Each generator on its own.
+/// </remarks>
 public class GeneratorTests
 {
     [Fact]

@@ -9,9 +9,12 @@ using Xunit;
 namespace NorriLix.Server.Tests;
 
 /// <summary>
+/// 仓储测试
+/// </summary>
+/// <remarks>
 /// The repository's jobs that only C# callers use, through the repository as the example app
 /// registers it.
-/// </summary>
+/// </remarks>
 public class RepositoryTests : IDisposable
 {
     private readonly TestDatabase _database = new();

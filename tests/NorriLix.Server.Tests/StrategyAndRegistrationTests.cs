@@ -14,8 +14,11 @@ using Xunit;
 namespace NorriLix.Server.Tests;
 
 /// <summary>
-/// PropertyMatchingStrategyManager and the AddTestDataGeneration registrations.
+/// 匹配策略与注册测试
 /// </summary>
+/// <remarks>
+/// PropertyMatchingStrategyManager and the AddTestDataGeneration registrations.
+/// </remarks>
 public class StrategyAndRegistrationTests
 {
     private static PropertyInfo Property(string name) => typeof(MatchEntity).GetProperty(name)!;

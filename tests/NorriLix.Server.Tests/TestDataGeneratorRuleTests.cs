@@ -8,8 +8,11 @@ using Xunit;
 namespace NorriLix.Server.Tests;
 
 /// <summary>
-/// The rules that TestDataGenerator and TestDataGenerationService rest on.
+/// 测试数据生成规则测试
 /// </summary>
+/// <remarks>
+/// The rules that TestDataGenerator and TestDataGenerationService rest on.
+/// </remarks>
 public class TestDataGeneratorRuleTests
 {
     private readonly TestDataGenerator _generator = new();

@@ -8,9 +8,12 @@ using SqlSugar;
 namespace NorriLix.Server.Tests;
 
 /// <summary>
+/// 测试数据库
+/// </summary>
+/// <remarks>
 /// A SQLite database file made for one test, with the example's schema, and the services that the
 /// example app registers on it.
-/// </summary>
+/// </remarks>
 internal sealed class TestDatabase : IDisposable
 {
     private readonly string _path = Path.Combine(Path.GetTempPath(), $"norrilix-{Guid.NewGuid():N}.db");
