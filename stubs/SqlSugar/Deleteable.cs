@@ -41,7 +41,6 @@ public class Deleteable<T> where T : class, new()
     /// </summary>
     public Task<int> ExecuteCommandAsync()
     {
-        var where = _wheres.Count == 0 ? string.Empty : " WHERE " + string.Join(" AND ", _wheres);
-        return _ado.ExecuteCommandAsync($"DELETE FROM {EntityMap.Quote(_map.TableName)}{where}", _parameters);
+        return _ado.ExecuteCommandAsync($"DELETE FROM {EntityMap.Quote(_map.TableName)}{SqlTranslator.WhereClause(_wheres)}", _parameters);
     }
 }

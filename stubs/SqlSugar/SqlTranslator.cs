@@ -91,6 +91,14 @@ internal sealed class SqlTranslator
     }
 
     /// <summary>
+    /// 拼接WHERE子句；没有条件时为空
+    /// </summary>
+    public static string WhereClause(List<string> wheres)
+    {
+        return wheres.Count == 0 ? string.Empty : " WHERE " + string.Join(" AND ", wheres);
+    }
+
+    /// <summary>
     /// 添加参数，返回参数名
     /// </summary>
     public string AddParameter(object? value)

@@ -33,7 +33,7 @@ public class Storageable<T> where T : class, new()
         {
             var parameters = new List<SugarParameter>();
             var translator = new SqlTranslator(parameters);
-            var sql = $"SELECT * FROM {EntityMap.Quote(_map.TableName)} WHERE {key.Name} IN ({string.Join(", ", keys.Select(translator.AddParameter))})";
+            var sql = $"SELECT {key.Name} FROM {EntityMap.Quote(_map.TableName)} WHERE {key.Name} IN ({string.Join(", ", keys.Select(translator.AddParameter))})";
             foreach (var row in await _ado.QueryAsync<T>(sql, parameters, _map))
             {
                 existing.Add(key.Property.GetValue(row)!);

@@ -116,6 +116,6 @@ internal sealed class SugarQueryable<T> : ISugarQueryable<T> where T : class, ne
 
     private string WhereClause()
     {
-        return _wheres.Count == 0 ? string.Empty : " WHERE " + string.Join(" AND ", _wheres);
+        return SqlTranslator.WhereClause(_wheres);
     }
 }

@@ -55,8 +55,7 @@ public class Updateable<T> where T : class, new()
             {
                 throw new InvalidOperationException("SetColumns must be called before an update without entities.");
             }
-            var where = _wheres.Count == 0 ? string.Empty : " WHERE " + string.Join(" AND ", _wheres);
-            return await _ado.ExecuteCommandAsync($"UPDATE {table} SET {string.Join(", ", _sets)}{where}", _parameters);
+            return await _ado.ExecuteCommandAsync($"UPDATE {table} SET {string.Join(", ", _sets)}{SqlTranslator.WhereClause(_wheres)}", _parameters);
         }
 
         var key = _map.RequireKey();

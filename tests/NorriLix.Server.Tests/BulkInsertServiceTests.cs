@@ -61,7 +61,7 @@ public class BulkInsertServiceTests : IDisposable
     [Fact]
     public async Task BulkInsertToTableAsync_WritesToTheNamedTable()
     {
-        _database.Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "schema.sql")).Replace("Product", "ProductArchive"));
+        _database.CreateTable("ProductArchive");
 
         Assert.Equal(3, await _bulk.BulkInsertToTableAsync(Products(3), "ProductArchive", batchSize: 2));
 

@@ -143,7 +143,7 @@ public class RepositoryTests : IDisposable
     [Fact]
     public async Task AddSqlSugar_WithConnectionConfig_UsesItsTableNames()
     {
-        _database.Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "schema.sql")).Replace("Product", "Shop_Product"));
+        _database.CreateTable("Shop_Product");
         var services = new ServiceCollection();
         services.AddSqlSugar(new ConnectionConfig
         {

@@ -21,12 +21,20 @@ internal sealed class TestDatabase : IDisposable
     public TestDatabase()
     {
         ConnectionString = $"Data Source={_path}";
-        Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "schema.sql")));
+        CreateTable("Product");
     }
 
     public string ConnectionString { get; }
 
-    public void Execute(string sql)
+    /// <summary>
+    /// Creates a table with the example's Product schema under the given name.
+    /// </summary>
+    public void CreateTable(string name)
+    {
+        Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "schema.sql")).Replace("Product", name));
+    }
+
+    private void Execute(string sql)
     {
         using var connection = new SqliteConnection(ConnectionString);
         connection.Open();
