@@ -9,7 +9,7 @@ namespace SqlSugar;
 public class EntityInfo
 {
     /// <summary>
-    /// 表名（为空时使用类型名）
+    /// 表名（默认为类型名，为空时也使用类型名）
     /// </summary>
     public string? DbTableName { get; set; }
 }

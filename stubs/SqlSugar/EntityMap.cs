@@ -14,7 +14,7 @@ internal sealed class EntityMap
 
     public EntityMap(Type type, ConnectionConfig config)
     {
-        var info = new EntityInfo();
+        var info = new EntityInfo { DbTableName = type.Name };
         config.ConfigureExternalServices?.EntityNameService?.Invoke(type, info);
         TableName = info.DbTableName ?? type.Name;
 

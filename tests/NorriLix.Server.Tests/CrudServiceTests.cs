@@ -1,3 +1,5 @@
+using System.Linq.Expressions;
+using System.Reflection;
 using System.Security.Claims;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
@@ -60,9 +62,15 @@ public class CrudServiceTests : IDisposable
         Assert.Equal(3, pagedList.TotalCount);
 
         Assert.Equal(3, await _service.QueryCountAsync(query));
-        // CountAsync counts what QueryAsync returns, so the page size caps it.
-        Assert.Equal(2, await _service.CountAsync(query));
+        // CountAsync counts every match, not one page.
+        Assert.Equal(3, await _service.CountAsync(query));
         Assert.Equal(4, await _service.CountAsync(p => p.Title.Contains("B") || p.Price > 1, includeDeleted: true));
+
+        // The filters bind to the predicate's own parameter, so the predicate also runs in memory.
+        var predicate = (Expression<Func<Product, bool>>)typeof(ProductService)
+            .GetMethod("BuildQueryExpression", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(_service, new object[] { query })!;
+        Assert.True(predicate.Compile()(new Product { Title = "B", Price = 2 }));
+        Assert.False(predicate.Compile()(new Product { Title = "A", Price = 2 }));
     }
 
     [Fact]

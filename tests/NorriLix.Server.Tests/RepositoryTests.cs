@@ -164,6 +164,30 @@ public class RepositoryTests : IDisposable
         Assert.Equal(0, await _repository.CountAsync());
     }
 
+    [Fact]
+    public async Task AddSqlSugar_GivesEachScopeItsOwnClient_AndDropsTheEntitySuffix()
+    {
+        using (var first = _services.CreateScope())
+        using (var second = _services.CreateScope())
+        {
+            var client = first.ServiceProvider.GetRequiredService<ISqlSugarClient>();
+            await client.Ado.BeginTranAsync();
+            await first.ServiceProvider.GetRequiredService<ICrudRepository<Product>>().InsertAsync(new Product { Title = "Pending" });
+
+            // Another request does not see a row that this one has not committed.
+            Assert.Equal(0, await second.ServiceProvider.GetRequiredService<ICrudRepository<Product>>().CountAsync());
+            await client.Ado.RollbackTranAsync();
+        }
+
+        // A class named ProductEntity maps to the Product table.
+        await _services.GetRequiredService<ISqlSugarClient>().Insertable(new ProductEntity { Title = "Suffix" }).ExecuteCommandAsync();
+        Assert.Equal(1, await _repository.CountAsync());
+    }
+
+    public class ProductEntity : Product
+    {
+    }
+
     /// <summary>
     /// A to E priced 1 to 5; E is soft-deleted.
     /// </summary>

@@ -33,6 +33,9 @@ public class StrategyAndRegistrationTests
         Assert.Equal(DataGeneratorType.Boolean, manager.MatchProperty(Property(nameof(MatchEntity.IsOpen))));
         Assert.Equal(DataGeneratorType.Number, manager.MatchProperty(Property(nameof(MatchEntity.Weight))));
         Assert.Equal(DataGeneratorType.Text, manager.MatchProperty(Property(nameof(MatchEntity.Code))));
+        // "age" inside a word and a Create prefix naming a user leave a string property as text.
+        Assert.Equal(DataGeneratorType.Text, manager.MatchProperty(Property(nameof(MatchEntity.Message))));
+        Assert.Equal(DataGeneratorType.Text, manager.MatchProperty(Property(nameof(MatchEntity.CreateBy))));
 
         // With the type strategy removed, the manager's own default still types the property.
         manager.RemoveStrategy<TypeBasedMatchingStrategy>();
@@ -109,6 +112,10 @@ public class StrategyAndRegistrationTests
         public double Weight { get; set; }
 
         public Guid Code { get; set; }
+
+        public string Message { get; set; } = string.Empty;
+
+        public string CreateBy { get; set; } = string.Empty;
     }
 
     /// <summary>

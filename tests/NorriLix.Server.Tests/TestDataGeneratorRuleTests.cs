@@ -43,6 +43,9 @@ public class TestDataGeneratorRuleTests
         // "age" inside a longer word takes the age rule for int properties.
         Assert.InRange(entity.Stage, 18, 79);
         Assert.InRange(entity.UpdateTime, new DateTime(2000, 1, 1), new DateTime(DateTime.Now.Year, 12, 31));
+        // A string whose name holds "age" is neither given nor reported as a number.
+        Assert.Matches(@"^TestData_\d{4}$", entity.Message);
+        Assert.Equal("Default", _service.GetGeneratableProperties<InferenceEntity>().Single(p => p.PropertyName == "Message").GeneratorType);
     }
 
     [Fact]
@@ -55,6 +58,21 @@ public class TestDataGeneratorRuleTests
         Assert.InRange(entity.Count, 1, 999);
         Assert.InRange(entity.Amount, 0m, 1000m);
         Assert.Equal(entity.Amount, Math.Round(entity.Amount, 2));
+        // Zero decimals still give the property's own floating type.
+        Assert.InRange(entity.Whole, 1m, 3m);
+        Assert.InRange(entity.Ratio!.Value, 1d, 3d);
+    }
+
+    [Fact]
+    public void DomainAttributes_UseTheirOwnListsAndTypes()
+    {
+        var entities = _generator.GenerateData<DomainEntity>(50);
+
+        Assert.All(entities, e =>
+        {
+            Assert.Contains(e.Drug, new[] { "维生素C", "维生素D", "维生素B1", "维生素B12", "叶酸" });
+            Assert.Contains(e.Unit, new[] { "克", "千克", "毫克", "微克", "吨" });
+        });
     }
 
     [Fact]
@@ -75,11 +93,11 @@ public class TestDataGeneratorRuleTests
     }
 
     [Fact]
-    public void DateWindow_RunsFromFirstDayOfStartYearToBeforeLastDayOfEndYear()
+    public void DateWindow_RunsFromFirstDayOfStartYearToLastDayOfEndYear()
     {
         var dates = _generator.GenerateData<DateEntity>(300).Select(e => e.Day).ToList();
 
-        Assert.All(dates, d => Assert.InRange(d, new DateTime(2020, 1, 1), new DateTime(2020, 12, 30)));
+        Assert.All(dates, d => Assert.InRange(d, new DateTime(2020, 1, 1), new DateTime(2020, 12, 31)));
         Assert.Throws<ArgumentOutOfRangeException>(() => _generator.GenerateSingleEntity<ReversedDateEntity>());
     }
 
@@ -125,6 +143,8 @@ public class TestDataGeneratorRuleTests
         public int Stage { get; set; }
 
         public DateTime UpdateTime { get; set; }
+
+        public string Message { get; set; } = string.Empty;
     }
 
     public class NumberEntity
@@ -140,6 +160,21 @@ public class TestDataGeneratorRuleTests
 
         [GeneratePrice]
         public decimal Amount { get; set; }
+
+        [GenerateNumber(MinValue = 1, MaxValue = 3)]
+        public decimal Whole { get; set; }
+
+        [GenerateNumber(MinValue = 1, MaxValue = 3)]
+        public double? Ratio { get; set; }
+    }
+
+    public class DomainEntity
+    {
+        [GenerateDrugName(DrugType = "vitamin")]
+        public string Drug { get; set; } = string.Empty;
+
+        [GenerateUnit(UnitType = "weight")]
+        public string Unit { get; set; } = string.Empty;
     }
 
     public class DateEntity
@@ -153,7 +188,7 @@ public class TestDataGeneratorRuleTests
 
     public class ReversedDateEntity
     {
-        [GenerateDate(StartYear = 2021, EndYear = 2020)]
+        [GenerateDate(StartYear = 2022, EndYear = 2020)]
         public DateTime Day { get; set; }
     }
 }

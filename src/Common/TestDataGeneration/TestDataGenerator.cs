@@ -138,8 +138,30 @@ public class TestDataGenerator
             return generator.Generate(property.PropertyType, parameters);
         }
 
-        // Other attribute types that are not registered, such as price, drug or unit markers, fall
-        // through to the type default, so their extracted parameters are not used here.
+        // Domain attributes share the Text or JobTitle type, so they are told apart by their class
+        // and get values from their own lists, chosen by the extracted parameters.
+        var domainValue = attribute switch
+        {
+            GenerateProductNameAttribute => GenerateProductNameValue(property.PropertyType, parameters),
+            GenerateDrugNameAttribute => GenerateDrugNameValue(property.PropertyType, parameters),
+            GenerateUnitAttribute => GenerateUnitValue(property.PropertyType, parameters),
+            GenerateDrugSpecificationAttribute => GenerateDrugSpecificationValue(property.PropertyType, parameters),
+            GenerateDrugFormAttribute => GenerateDrugFormValue(property.PropertyType, parameters),
+            GenerateWebsiteAttribute => GenerateWebsiteValue(property.PropertyType),
+            GenerateCityAttribute => GenerateCityValue(property.PropertyType),
+            GenerateProvinceAttribute => GenerateProvinceValue(property.PropertyType),
+            GenerateZipCodeAttribute => GenerateZipCodeValue(property.PropertyType),
+            GenerateDepartmentAttribute => GenerateDepartmentValue(property.PropertyType),
+            GenerateJobTitleAttribute => GenerateJobTitleValue(property.PropertyType),
+            _ => null
+        };
+        if (domainValue != null)
+        {
+            return domainValue;
+        }
+
+        // Price and quantity markers take the Number path with their range and decimals; other
+        // types that are not listed fall through to the type default.
         return attribute.GeneratorType switch
         {
             DataGeneratorType.DateTime => GenerateDateValue(property.PropertyType, parameters),
@@ -470,11 +492,11 @@ public class TestDataGenerator
         var startDate = new DateTime(minYear, 1, 1);
         var endDate = new DateTime(maxYear, 12, 31);
         // Both bounds are inclusive years: StartYear 2020 and EndYear 2021 give 1 Jan 2020 to 31
-        // Dec 2021, a span of 730 days. Random.Next(range) is exclusive, so the result runs from 1
-        // Jan 2020 to 30 Dec 2021, and 31 Dec of the end year is never produced. If EndYear is
-        // below StartYear, range goes negative and Random.Next throws.
+        // Dec 2021, a span of 730 days, and the added 1 lets 31 Dec of the end year be drawn. If
+        // EndYear is more than one below StartYear, range + 1 goes negative and Random.Next throws;
+        // one below gives 1 Jan of StartYear.
         var range = (endDate - startDate).Days;
-        return startDate.AddDays(_random.Next(range));
+        return startDate.AddDays(_random.Next(range + 1));
     }
 
     /// <summary>
@@ -517,17 +539,19 @@ public class TestDataGenerator
                 return (float)floatValue;
         }
 
-        // Adding 1 makes maxValue inclusive for Random.Next. If maxValue is int.MaxValue, this
-        // addition overflows, and if maxValue is below minValue, Random.Next throws.
-        var randomInt = _random.Next(minValue, maxValue + 1);
-        // Types other than int, long and short, including nullable wrappers handled above and
-        // decimal with zero decimals, receive a boxed int. SetValue then fails for a property that
-        // cannot take an int.
+        // Adding 1 in long arithmetic makes maxValue inclusive, even when it is int.MaxValue. If
+        // maxValue is below minValue, NextInt64 throws.
+        var randomInt = (int)_random.NextInt64(minValue, (long)maxValue + 1);
+        // Decimal, double and float with zero decimals get the whole number in their own type.
+        // Other types receive a boxed int.
         return underlyingType switch
         {
             _ when underlyingType == typeof(int) => (object)randomInt,
             _ when underlyingType == typeof(long) => (long)randomInt,
             _ when underlyingType == typeof(short) => (short)randomInt,
+            _ when underlyingType == typeof(decimal) => (decimal)randomInt,
+            _ when underlyingType == typeof(double) => (double)randomInt,
+            _ when underlyingType == typeof(float) => (float)randomInt,
             _ => randomInt
         };
     }

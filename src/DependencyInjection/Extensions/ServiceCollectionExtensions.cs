@@ -27,10 +27,10 @@ namespace NorriLix.Server.DependencyInjection.Extensions
                 throw new ArgumentException("数据库连接字符串不能为空", nameof(connectionString));
             }
 
-            // A single client instance is shared for the lifetime of the container. With
+            // The client is not thread-safe, so each scope (each request) gets its own. With
             // IsAutoCloseConnection the connection is closed after each operation rather than held
             // open.
-            services.AddSingleton<ISqlSugarClient>(provider =>
+            services.AddScoped<ISqlSugarClient>(provider =>
             {
                 var db = new SqlSugarClient(new ConnectionConfig()
                 {
@@ -48,10 +48,10 @@ namespace NorriLix.Server.DependencyInjection.Extensions
                     ConfigureExternalServices = new ConfigureExternalServices()
                     {
                         EntityNameService = (type, entity) => {
-                            // Only types with no table name already set get the derived name, for
-                            // example UserEntity becomes User. Replace removes every occurrence of
-                            // "Entity" in the type name, not just a suffix.
-                            if (entity.DbTableName == null)
+                            // Only types whose table name is still the class name get the derived
+                            // name, for example UserEntity becomes User. Replace removes every
+                            // occurrence of "Entity" in the type name, not just a suffix.
+                            if (entity.DbTableName == type.Name)
                             {
                                 entity.DbTableName = type.Name.Replace("Entity", "");
                             }
@@ -93,8 +93,8 @@ namespace NorriLix.Server.DependencyInjection.Extensions
             }
 
             // The given config is used as is. Only the console SQL logging hook is added on top of
-            // it.
-            services.AddSingleton<ISqlSugarClient>(provider =>
+            // it. Each scope gets its own client, as above.
+            services.AddScoped<ISqlSugarClient>(provider =>
             {
                 var db = new SqlSugarClient(config);
 
@@ -122,7 +122,7 @@ namespace NorriLix.Server.DependencyInjection.Extensions
         public static IServiceCollection AddBulkInsertService(
             this IServiceCollection services)
         {
-            // Scoped, so each request scope gets its own instance, which uses the singleton
+            // Scoped, so each request scope gets its own instance, which uses the scope's
             // client.
             services.AddScoped<IBulkInsertService, BulkInsertService>();
             // BulkInsertService needs IHttpContextAccessor.

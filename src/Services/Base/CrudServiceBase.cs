@@ -354,9 +354,8 @@ public abstract class CrudServiceBase<TEntity, TDto, TCreateDto, TUpdateDto>
     /// <returns>实体数量</returns>
     public virtual async Task<long> CountAsync(QueryDto query)
     {
-        // Counts the list QueryAsync returns, so the query's Skip and Take also cap this count.
-        var entities = await QueryAsync(query);
-        return entities.Count;
+        // Counts every matching row; the query's Skip and Take do not cap this count.
+        return await _repository.CountAsync(BuildQueryExpression(query), query.IncludeDeleted);
     }
 
     /// <summary>
@@ -509,7 +508,8 @@ public abstract class CrudServiceBase<TEntity, TDto, TCreateDto, TUpdateDto>
         // The seed expression gives the AND chain a starting body. It is x => true when deleted
         // rows are wanted, otherwise the not-deleted check.
         var predicate = queryDto.IncludeDeleted ? (Expression<Func<TEntity, bool>>)(x => true) : x => !x.IsDeleted;
-        var parameter = Expression.Parameter(typeof(TEntity), "x");
+        // The filters use the seed's own parameter, so every body binds to the same lambda.
+        var parameter = predicate.Parameters[0];
 
         foreach (var filter in queryDto.Filters)
         {

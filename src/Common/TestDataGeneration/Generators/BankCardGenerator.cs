@@ -174,7 +174,7 @@ namespace NorriLix.Server.Common.TestDataGeneration.Generators
             // 从右到左遍历
             for (int i = cardNumber.Length - 1; i >= 0; i--)
             {
-                if (!char.IsDigit(cardNumber[i]))
+                if (!char.IsAsciiDigit(cardNumber[i]))
                     return false;
 
                 int digit = int.Parse(cardNumber[i].ToString());

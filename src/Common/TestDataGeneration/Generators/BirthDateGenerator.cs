@@ -21,8 +21,8 @@ namespace NorriLix.Server.Common.TestDataGeneration.Generators
             // 生成18-80岁的年龄
             var age = _random.Next(18, 81);
             
-            // 生成出生日期（以当前日期减去年龄为基准，前后随机偏移）
-            var birthDate = DateTime.Now.AddYears(-age).AddDays(_random.Next(-365, 365));
+            // 生成出生日期（以当前日期减去年龄为基准，向前随机偏移不足一年，年龄保持不变）
+            var birthDate = DateTime.Now.AddYears(-age).AddDays(-_random.Next(0, 365));
             
             // 根据目标类型返回不同格式
             if (targetType == typeof(DateTime) || targetType == typeof(DateTime?))

@@ -572,9 +572,9 @@ public class TestDataGenerationService : ITestDataGenerationService
             return DataGeneratorType.DateTime.ToString();
         if (propertyName.Contains("price"))
             return DataGeneratorType.Number.ToString();
-        // "age" is also matched within longer words, e.g. "Message" or "Page", once a property has
-        // passed the inference check.
-        if (propertyName.Contains("age"))
+        // "age" is also matched within longer words, e.g. "Page"; a string such as "Message" is not
+        // reported as a number.
+        if (propertyName.Contains("age") && property.PropertyType != typeof(string))
             return DataGeneratorType.Number.ToString();
             
         // Reached when a property passed the inference check but matched none of the tests above.

@@ -130,14 +130,16 @@ namespace NorriLix.Server.Common.TestDataGeneration.Strategies
                 // 时间日期类
                 {new Regex(@".*Time$", RegexOptions.IgnoreCase), DataGeneratorType.DateTime},
                 {new Regex(@".*Date$", RegexOptions.IgnoreCase), DataGeneratorType.DateTime},
-                {new Regex(@"^Create.*", RegexOptions.IgnoreCase), DataGeneratorType.DateTime},
-                {new Regex(@"^Update.*", RegexOptions.IgnoreCase), DataGeneratorType.DateTime},
-                {new Regex(@"^Modified.*", RegexOptions.IgnoreCase), DataGeneratorType.DateTime},
+                // Create, Update and Modified alone or with At/On name a time; "CreateBy" names a user.
+                {new Regex(@"^Created?(At|On)?$", RegexOptions.IgnoreCase), DataGeneratorType.DateTime},
+                {new Regex(@"^Updated?(At|On)?$", RegexOptions.IgnoreCase), DataGeneratorType.DateTime},
+                {new Regex(@"^Modified(At|On)?$", RegexOptions.IgnoreCase), DataGeneratorType.DateTime},
                 {new Regex(@".*Birthday.*", RegexOptions.IgnoreCase), DataGeneratorType.DateTime},
                 {new Regex(@".*Birth.*", RegexOptions.IgnoreCase), DataGeneratorType.DateTime},
 
                 // 数字金额类
-                {new Regex(@".*Age.*", RegexOptions.IgnoreCase), DataGeneratorType.Number},
+                // Case-sensitive, so "Age" must start a word: "UserAge" matches, "Message" does not.
+                {new Regex(@"Age(?![a-z])"), DataGeneratorType.Number},
 
                 // 文本描述类
                 {new Regex(@".*Description.*", RegexOptions.IgnoreCase), DataGeneratorType.Text},
@@ -183,7 +185,7 @@ namespace NorriLix.Server.Common.TestDataGeneration.Strategies
             foreach (var (regex, type) in _regexPatterns)
             {
                 // Patterns are tried one after another and the first that matches wins. A name can
-                // fit several patterns, e.g. "CreateTime" fits both "^Create.*" and ".*Time$".
+                // fit several patterns, e.g. "BirthDate" fits both ".*Date$" and ".*Birth.*".
                 // Overlapping patterns must therefore map to the same type, or the result depends
                 // on which entry is reached first. Matching ignores case, so "isDeleted" counts as
                 // "^Is.*".
