@@ -354,8 +354,8 @@ public abstract class CrudServiceBase<TEntity, TDto, TCreateDto, TUpdateDto>
     /// <returns>实体数量</returns>
     public virtual async Task<long> CountAsync(QueryDto query)
     {
-        // Counts every matching row; the query's Skip and Take do not cap this count.
-        return await _repository.CountAsync(BuildQueryExpression(query), query.IncludeDeleted);
+        // Counts every matching row, as GetCountAsync does; the query's Skip and Take do not cap it.
+        return await GetCountAsync(query);
     }
 
     /// <summary>
