@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using NorriLix.Server.Data;
 using NorriLix.Server.Data.Entities;
 using SqlSugar;
 

@@ -11,12 +11,12 @@ namespace NorriLix.Server.Common.TestDataGeneration.Generators
         /// Per-instance Random, so two generators created in the same instant may share a seed and
         /// yield the same age sequence; age is always in 18..80.
         /// </summary>
-        private readonly System.Random _random = new System.Random();
+        private readonly Random _random = new Random();
         
         /// <summary>
         /// 生成年龄数据
         /// </summary>
-        public object Generate(System.Type targetType, System.Collections.Generic.Dictionary<string, object>? parameters = null)
+        public object Generate(Type targetType, Dictionary<string, object>? parameters = null)
         {
             // 生成18-80之间的随机年龄
             var age = _random.Next(18, 81); // 限制在成年人年龄范围
@@ -36,7 +36,7 @@ namespace NorriLix.Server.Common.TestDataGeneration.Generators
             {
                 // Age never exceeds 80, so Math.Min never clamps; the cast to byte cannot
                 // overflow.
-                return (byte)System.Math.Min(age, 255);
+                return (byte)Math.Min(age, 255);
             }
             
             if (targetType == typeof(short) || targetType == typeof(short?))

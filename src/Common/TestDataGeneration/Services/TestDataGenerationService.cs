@@ -261,7 +261,7 @@ public class TestDataGenerationService : ITestDataGenerationService
         {
             // Only public instance properties with a setter count, since these are the only ones
             // that can be filled; a type with none is reported as unsupported.
-            var properties = typeof(T).GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
+            var properties = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance)
                 .Where(p => p.CanWrite)
                 .ToArray();
             
@@ -291,7 +291,7 @@ public class TestDataGenerationService : ITestDataGenerationService
         {
             _logger.LogDebug("获取实体类型 {EntityType} 的可生成属性信息", typeof(T).Name);
             
-            var properties = typeof(T).GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
+            var properties = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance)
                 .Where(p => p.CanWrite)
                 .ToArray();
             
@@ -518,7 +518,7 @@ public class TestDataGenerationService : ITestDataGenerationService
     /// </summary>
     /// <param name="property">属性信息</param>
     /// <returns>是否支持智能推断</returns>
-    private bool SupportsIntelligentInference(System.Reflection.PropertyInfo property)
+    private bool SupportsIntelligentInference(PropertyInfo property)
     {
         // The property name is lower-cased so matching ignores case, e.g. "UserName" and
         // "username" both contain "name".
@@ -548,7 +548,7 @@ public class TestDataGenerationService : ITestDataGenerationService
     /// </summary>
     /// <param name="property">属性信息</param>
     /// <returns>生成器类型名称</returns>
-    private string InferGeneratorType(System.Reflection.PropertyInfo property)
+    private string InferGeneratorType(PropertyInfo property)
     {
         var propertyName = property.Name.ToLower();
         
