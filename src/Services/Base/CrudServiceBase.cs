@@ -3,7 +3,6 @@ using NorriLix.Server.Data.Dtos.Base;
 using NorriLix.Server.Data.Dtos.Batch;
 using NorriLix.Server.Data.Entities;
 using NorriLix.Server.Data.Repositories;
-using NorriLix.Server.Services.Base;
 using Mapster;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging;
@@ -588,11 +587,10 @@ public abstract class CrudServiceBase<TEntity, TDto, TCreateDto, TUpdateDto>
                     throw new ArgumentOutOfRangeException($"Unsupported filter operator: {filter.Operator}");
             }
 
-            var lambda = Expression.Lambda<Func<TEntity, bool>>(condition, parameter);
             // Filters are only ever combined with AND, in the order given, after the deleted-row
             // condition.
             predicate = Expression.Lambda<Func<TEntity, bool>>(
-                Expression.AndAlso(predicate.Body, lambda.Body),
+                Expression.AndAlso(predicate.Body, condition),
                 predicate.Parameters);
         }
 
